@@ -1,0 +1,69 @@
+using UnityEngine;
+using UnityEngine.UI;
+using TMPro;
+
+public class DistanceMeter : MonoBehaviour
+{
+	public bool trackDead;
+    public Vector3 multiplier;
+	public Text[] distanceTexts;
+    public TextMeshProUGUI[] distanceTextMeshes;
+	public string suffix;
+	public float distanceTraveled;
+    private Transform trackedObject;
+	private Vector3 startPos;
+	private LevelController lc;
+	
+    // Start is called before the first frame update
+    void Start()
+    {
+        trackedObject = GameObject.FindGameObjectWithTag("PlayerBody").transform;
+        startPos = trackedObject.position;
+    }
+
+    // Update is called once per frame
+    void Update()
+    {
+        if(trackedObject == null)
+		{
+			trackedObject = GameObject.FindGameObjectWithTag("PlayerBody").transform;
+		}
+		// The multiplier scales each axis, but only the x part feeds the display.
+		float x_dist = (trackedObject.position - startPos).x*multiplier.x;
+        float y_dist = (trackedObject.position - startPos).y*multiplier.y;
+        float z_dist = (trackedObject.position - startPos).z*multiplier.z;
+        Vector3 distance = new Vector3(x_dist, y_dist, z_dist);
+		
+        // With trackDead set, the meter keeps updating after play ends.
+        if(LevelController.gameState == LevelController.GameState.play || trackDead)
+		{
+			// Only forward x progress counts. Moving back below the start shows zero.
+			distanceTraveled = Mathf.Clamp(x_dist, 0f, Mathf.Infinity);
+			
+			// For example, 2345.678 gives distanceInMeters 2 and the text "2 km 345.68" plus the
+			// suffix. Below 1000 the km part is left out.
+			int distanceInMeters = (int)Mathf.Floor((Mathf.Abs(distanceTraveled)/1000f));
+			string distanceTextString = (Mathf.Abs(distanceTraveled) - distanceInMeters*1000f).ToString("F2");
+			string metresString = string.Empty;
+			if(distanceInMeters > 0)
+			{
+				metresString = distanceInMeters + " km ";
+			}
+			if(distanceTraveled < 0f)
+			{
+				metresString = "-" + metresString;
+			}
+			
+			string distanceString = metresString + distanceTextString + suffix;
+			
+			foreach(Text distanceText in distanceTexts)
+			{
+				distanceText.text = distanceString;
+			}
+            foreach(TextMeshProUGUI distanceTextMesh in distanceTextMeshes)
+			{
+				distanceTextMesh.text = distanceString;
+			}
+		}
+    }
+}

@@ -1,0 +1,32 @@
+using UnityEngine;
+
+public class FixedTimeParticleSystem : MonoBehaviour
+{
+    private ParticleSystem ps;
+    private bool playing;
+    void Awake()
+    {
+        ps = GetComponent<ParticleSystem>();
+    }
+
+    public void Restart()
+    {
+        // This resets the system to its start before stepping resumes.
+        ps.Simulate(0, true, true);
+        playing = true;
+    }
+    public void Stop()
+    {
+        playing = false;
+    }
+
+    void FixedUpdate()
+    {
+        if(ps.IsAlive())
+        {
+            // Particles advance by the physics step, so they keep pace with physics rather than
+            // with frame rate.
+            ps.Simulate(Time.fixedDeltaTime, true, false, true);
+        }
+    }
+}

@@ -1,0 +1,101 @@
+using GooglePlayGames;
+using GooglePlayGames.BasicApi;
+using UnityEngine;
+using UnityEngine.SocialPlatforms;
+
+/// <summary>
+/// A thin wrapper over Google Play Games. Every report and sign-in callback ignores whether it
+/// succeeded.
+/// </summary>
+public class PlayServices : MonoBehaviour {
+    public bool signInAtStart;
+
+    // Use this for initialization
+    void Start () {
+        PlayGamesClientConfiguration config = new PlayGamesClientConfiguration.Builder()
+            .Build();
+        PlayGamesPlatform.InitializeInstance(config);
+        PlayGamesPlatform.Activate();
+        PlayGamesPlatform.DebugLogEnabled = false;
+        if (signInAtStart)
+        {
+            SignInToGooglePlay();
+        }
+    }
+
+    /// <summary>
+    /// Sign-in is asynchronous, so authenticated is not yet true when this returns.
+    /// </summary>
+    public static void SignInToGooglePlay()
+    {
+        if (!Social.localUser.authenticated)
+            Social.localUser.Authenticate((bool success) => { });
+    }
+
+    public void ShowLeaderboard(string leaderBoardID)
+    {
+        Debug.Log("Attempting to show leaderboard");
+        // Because sign-in has not finished, the check below usually fails on the first request and
+        // the user has to ask again.
+        if (!Social.localUser.authenticated)
+        {
+            SignInToGooglePlay();
+        }
+
+        if (Social.localUser.authenticated)
+        {
+            Debug.Log("Showing leaderboard");
+            // An empty id opens the list of all leaderboards instead of a single board.
+            if (leaderBoardID != string.Empty)
+            {
+                PlayGamesPlatform.Instance.ShowLeaderboardUI(leaderBoardID);
+            }
+            else
+            {
+                Social.ShowLeaderboardUI();
+            }
+
+        }
+        else
+        {
+            Debug.Log("Failed to show leaderboards: Google Play authentication failed");
+        }
+    }
+    public void ShowAchievements()
+    {
+        Debug.Log("Attempting to show achievements");
+        if (!Social.localUser.authenticated)
+        {
+            SignInToGooglePlay();
+        }
+
+        if (Social.localUser.authenticated)
+        {
+            Debug.Log("Showing achievements");
+            Social.ShowAchievementsUI();
+        }
+        else
+        {
+            Debug.Log("Failed to show achievements: Google Play authentication failed");
+        }
+    }
+
+    public static void UnlockAchievement(string id)
+    {
+        // Progress 100 unlocks the achievement outright.
+        Social.ReportProgress(id, 100.0f, (bool success) => { });
+    }
+
+    /// <summary>
+    /// The steps are added to the current total on the server, so calling this twice counts twice.
+    /// </summary>
+    public static void IncrementAchievement(string id, int steps)
+    {
+        PlayGamesPlatform.Instance.IncrementAchievement(id, steps, (bool success) => {   });
+    }
+
+    public static void AddScoreToLeaderboard(string leaderboardId, long score)
+    {
+        Social.ReportScore(score, leaderboardId, (bool success) => { });
+    }
+}
