@@ -5,12 +5,6 @@ public class CoinCollectible : Collectible
 {
     public int coinAmount;
 
-    // Start is called before the first frame update
-    void Start()
-    {
-        
-    }
-
     // Update is called once per frame
     void Update()
     {

@@ -128,8 +128,11 @@ public static class Commands {
 				else if (c is Slider slider) parts.Add("value " + F(slider.value));
 				else if (c is Button button) parts.Add(button.interactable && button.enabled ? "button" : "button (locked)");
 			}
-			bool repeated = live.Count(g => g.name == go.name) > 1 && go.transform.parent != null;
-			if (parts.Count > 0) output.WriteLine("ui " + (repeated ? go.transform.parent.name + "/" : "") + go.name + " " + string.Join(" ", parts));
+			// A repeated name is shown with its parents, as far as it takes to tell it apart.
+			string path = go.name;
+			for (Transform t = go.transform.parent; t != null && live.Count(g => Named(g, path)) > 1; t = t.parent)
+				path = t.name + "/" + path;
+			if (parts.Count > 0) output.WriteLine("ui " + path + " " + string.Join(" ", parts));
 		}
 		foreach (GameObject go in live.Where(g => !(g.transform is RectTransform))) {
 			Rigidbody2D body = go.GetComponent<Rigidbody2D>();

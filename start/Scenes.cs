@@ -176,7 +176,7 @@ public static class Scenes {
 	}
 
 	static GameObject Jumper (string name, float jetpackForce, float fuel, float parachuteTime, float airbagTime) {
-		var root = Character(name, 100);
+		var root = Character(name, 150);
 		var torso = root.transform.Find("Torso");
 		var lj = torso.gameObject.AddComponent<LongJump>();
 		lj.body = torso.GetComponent<Rigidbody2D>();
@@ -250,9 +250,9 @@ public static class Scenes {
 		// Main page
 		var main = Ui("MainPage").transform;
 		menu.mainMenu = main.gameObject;
-		var coins = Label("CoinCounter", main);
+		var coins = Label("CoinCounter");
 		coins.gameObject.AddComponent<AudioSource>().clip = Clip("coinCount", 1);
-		coins.gameObject.AddComponent<CurrencyCounter>().rewardText = Label("RewardText", main);
+		coins.gameObject.AddComponent<CurrencyCounter>().rewardText = Label("RewardText");
 		Label("RecordText", main).gameObject.AddComponent<RecordTextDisplay>();
 		var total = Label("TotalDistanceText", main).gameObject.AddComponent<TotalDistanceDisplay>();
 		total.distanceText = total.GetComponent<Text>();
@@ -281,7 +281,7 @@ public static class Scenes {
 		showCredits.GetComponent<Button>().onClick.AddListener(showCredits.ShowObject);
 		Btn("CloseCreditsButton", showCredits.HideObject, credits.transform);
 		var addCoins = Btn("AddCoinsButton", null, main).gameObject.AddComponent<AddCurrency>();
-		addCoins.coinsAmount = 1000;
+		addCoins.coinsAmount = 900;
 		addCoins.GetComponent<Button>().onClick.AddListener(addCoins.AddCoins);
 		var play = Manager<PlayServices>("PlayServices");
 		play.signInAtStart = true;
@@ -299,8 +299,8 @@ public static class Scenes {
 			int index = i;
 			var icon = Btn("Character" + (i + 1), () => menu.SetPlayer(index), scroll.content).gameObject;
 			icon.transform.localPosition = new Vector3(0, -150 * i, 0);
-			Picture("Avatar", icon.transform);
-			Label("Price", Picture("Lock", icon.transform).transform);
+			Picture("Avatar" + (i + 1), icon.transform);
+			Label("Price" + (i + 1), Picture("Lock" + (i + 1), icon.transform).transform);
 			menu.characterIcons[i] = icon;
 		}
 		menu.characterHighlight = Picture("Highlight", scroll.content).gameObject;
