@@ -2,37 +2,15 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Reflection;
-using System.Reflection.Emit;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
 public class MenuJobsTests {
 
-	/// <summary>Play.Start, but with the static initializers run again: on this runtime
-	/// TypeInitializer.Invoke does nothing once a type is initialized, so Play.Start leaves
-	/// AdsManager.discountRate at 0.</summary>
-	static void Start (int scene = 0, bool keepPrefs = false) {
-		if (!keepPrefs) Environment.SetEnvironmentVariable("PLAYERPREFS_PATH", Path.GetTempFileName());
-		foreach (Type t in typeof(GameManager).Assembly.GetTypes().Where(t => !t.IsGenericTypeDefinition)) {
-			foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
-				if (!f.IsLiteral && !f.IsInitOnly) f.SetValue(null, null);
-			if (t.TypeInitializer == null) continue;
-			var init = new DynamicMethod("init", null, Type.EmptyTypes, t, true);
-			ILGenerator il = init.GetILGenerator();
-			il.Emit(OpCodes.Call, t.TypeInitializer);
-			il.Emit(OpCodes.Ret);
-			init.Invoke(null, null);
-		}
-		Engine.Reset();
-		Scenes.Register();
-		Engine.LoadScene(scene);
-		Engine.Frame();
-	}
-
 	[Fact]
 	public void Job02_Characters () {
-		Start(0);
+		Play.Start(0);
 		Play.Do("click AddCoinsButton", "click CharactersButton");
 		Assert.Equal(Color.red, Play.Get<Text>("Price4").color);
 		Assert.False(Play.Shown("Lock1"));
@@ -60,7 +38,7 @@ public class MenuJobsTests {
 		Assert.False(Play.Shown("DiscountButton"));
 		Assert.Equal(1, GameManager.selectedPlayer);
 
-		Start(0);
+		Play.Start(0);
 		Play.Do("click AddCoinsButton", "click AddCoinsButton", "click CharactersButton", "click Character2");
 		Assert.Equal("Unlock for 1000 coins", Play.Text("UnlockText"));
 		Play.Do("click BuyButton", "click Character1", "click Character2", "click CharactersBackButton");
@@ -72,7 +50,7 @@ public class MenuJobsTests {
 
 	[Fact]
 	public void Job03_MenuPages () {
-		Start(0);
+		Play.Start(0);
 		Play.Do("click CharactersButton");
 		Assert.True(Play.Shown("CharacterMenu"));
 		Assert.False(Play.Shown("MainPage"));
@@ -96,14 +74,14 @@ public class MenuJobsTests {
 		Assert.Equal("Rookie", Play.Text("SelectedCharacterName"));
 		Play.Do("click QuitButton");
 		Assert.True(Engine.quitRequested);
-		Start(0, keepPrefs: true);
+		Play.Start(0, keepPrefs: true);
 		Assert.Equal(0, InGameStore.currencyAmount);
 		Assert.False(GameManager.characters[1].unlocked);
 	}
 
 	[Fact]
 	public void Job04_Sound () {
-		Start(0);
+		Play.Start(0);
 		AudioSource music = Play.Get<AudioSource>("BackgroundMusic");
 		AudioClip first = music.clip;
 		Assert.True(music.isPlaying);
@@ -127,7 +105,7 @@ public class MenuJobsTests {
 		Assert.True(music.isPlaying);
 		Assert.Equal(0.3f, music.volume);
 		Play.Do("click QuitButton");
-		Start(0, keepPrefs: true);
+		Play.Start(0, keepPrefs: true);
 		Assert.Equal(0.5f, Play.Get<Slider>("SfxSlider").value);
 		Assert.Equal(0.3f, Play.Get<Slider>("MusicSlider").value);
 		Assert.Equal(0.3f, Play.Get<AudioSource>("BackgroundMusic").volume);
@@ -135,7 +113,7 @@ public class MenuJobsTests {
 
 	[Fact]
 	public void Job05_StartingALevel () {
-		Start(0);
+		Play.Start(0);
 		Play.Do("click AddCoinsButton", "click AddCoinsButton", "click CharactersButton", "click Character2", "click BuyButton",
 			"click CharactersBackButton", "click Level3/Button");
 		Assert.Equal(1, Engine.sceneIndex);
@@ -154,7 +132,7 @@ public class MenuJobsTests {
 		Assert.Equal("5", Play.Text("FuelText"));
 		Assert.NotNull(Play.Obj("Parachute"));
 
-		Start(0);
+		Play.Start(0);
 		Play.Do("click Level1/Button");
 		Assert.Equal(2, Engine.sceneIndex);
 		Assert.Equal("Rookie", LevelController.playerPrototype.name);
@@ -162,10 +140,10 @@ public class MenuJobsTests {
 
 	/// <summary>A menu start with the given coins saved.</summary>
 	static void StartWithCoins (int coins) {
-		Start(0);
+		Play.Start(0);
 		PlayerPrefs.SetInt("currencyAmount", coins);
 		PlayerPrefs.Save();
-		Start(0, keepPrefs: true);
+		Play.Start(0, keepPrefs: true);
 		Play.Do("click CharactersButton");
 	}
 
@@ -199,7 +177,7 @@ public class MenuJobsTests {
 
 	[Fact]
 	public void SaveAndLoadPlayerPrefs () {
-		Start(0);
+		Play.Start(0);
 		Assert.Equal(1, PlayerPrefs.GetInt("unlockedLevel0"));
 		Assert.Equal(0, PlayerPrefs.GetInt("unlockedLevel1"));
 		Assert.Equal(99.99f, PlayerPrefs.GetFloat("recordTime1"));
@@ -224,7 +202,7 @@ public class MenuJobsTests {
 		PlayerPrefs.SetInt("unlockedLevel2", 2);
 		PlayerPrefs.Save();
 
-		Start(0, keepPrefs: true);
+		Play.Start(0, keepPrefs: true);
 		LevelPrefs level = GameManager.levelPrefs[1];
 		Assert.True(level.unlocked && level.completed);
 		Assert.Equal(2, level.starRating);
@@ -253,11 +231,11 @@ public class MenuJobsTests {
 			(0, "0.00 m"), (999.5f, "999.50 m"), (1000, "1 km 0.00 m"), (2345.678f, "2 km 345.68 m"), (12500, "12 km 500.00 m")
 		};
 		foreach (var c in cases) {
-			Start(0);
+			Play.Start(0);
 			PlayerPrefs.SetFloat("recordDistance", c.meters);
 			PlayerPrefs.SetFloat("totalDistance", c.meters);
 			PlayerPrefs.Save();
-			Start(0, keepPrefs: true);
+			Play.Start(0, keepPrefs: true);
 			Assert.Equal("Current record: " + c.text, Play.Text("RecordText"));
 			Assert.Equal("Total distance flown: " + c.text, Play.Text("TotalDistanceText"));
 		}

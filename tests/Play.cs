@@ -1,8 +1,10 @@
 // Test helper: a fresh start of the game at one scene, driven with the start's own commands.
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Runtime.CompilerServices;
 using UnityEngine;
 using Xunit;
 
@@ -10,15 +12,18 @@ using Xunit;
 
 public static class Play {
 
+	// The game's statics as a new process has them, taken before any game code runs.
+	static readonly List<(FieldInfo, object)> initial = typeof(GameManager).Assembly.GetTypes()
+		.Where(t => !t.IsGenericTypeDefinition)
+		.SelectMany(t => { RuntimeHelpers.RunClassConstructor(t.TypeHandle); return t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic); })
+		.Where(f => !f.IsLiteral && !f.IsInitOnly)
+		.Select(f => (f, f.GetValue(null))).ToList();
+
 	/// <summary>A fresh engine and game (statics as at a new start) with an empty PlayerPrefs file of
 	/// its own, the scenes registered and scene loaded; then one frame.</summary>
 	public static void Start (int scene = 0, bool keepPrefs = false) {
 		if (!keepPrefs) Environment.SetEnvironmentVariable("PLAYERPREFS_PATH", Path.GetTempFileName());
-		foreach (Type t in typeof(GameManager).Assembly.GetTypes().Where(t => !t.IsGenericTypeDefinition)) {
-			foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
-				if (!f.IsLiteral && !f.IsInitOnly) f.SetValue(null, null);
-			t.TypeInitializer?.Invoke(null, null);
-		}
+		foreach (var (field, value) in initial) field.SetValue(null, value);
 		Engine.Reset();
 		Scenes.Register();
 		Engine.LoadScene(scene);
