@@ -183,7 +183,9 @@ public static class Scenes {
 		lj.startForce = 1500;
 		lj.maxVelocity = 20;
 		lj.leaderBoardId = "LEADERBOARD_" + name.ToUpper();
-		torso.gameObject.AddComponent<SpeedTrails>().maxVelocity = 30;
+		var trails = torso.gameObject.AddComponent<SpeedTrails>();
+		trails.maxVelocity = 30;
+		trails.trailMaxOpacity = 1;
 
 		var powers = torso.gameObject.AddComponent<PlayerPowers>();
 		powers.bodies = root.GetComponentsInChildren<Rigidbody2D>();
@@ -435,6 +437,7 @@ public static class Scenes {
 		meter.distanceTexts = new[] { Label("DistanceText", hud) };
 		meter.suffix = " m";
 
+		Manager<PlayServices>("PlayServices");
 		var lc = World("LevelController", 0, 0).AddComponent<LevelController>();
 		var menu = lc.gameObject.AddComponent<MainMenu>();
 		lc.gameObject.AddComponent<TouchGestures>();
