@@ -9,13 +9,6 @@ using Xunit;
 
 public class ServiceJobsTests {
 
-	/// <summary>Play.Start, then the discount rate put back: a type initializer runs once a process,
-	/// so Play.Start leaves initialised statics at zero.</summary>
-	static void Start (int scene) {
-		Play.Start(scene);
-		AdsManager.discountRate = 0.8f;
-	}
-
 	/// <summary>The console lines the game writes from now on.</summary>
 	static StringWriter Console () {
 		var log = new StringWriter();
@@ -37,7 +30,7 @@ public class ServiceJobsTests {
 
 	/// <summary>From the menu (after its own commands) into the long jump level, the camera tour skipped by a tap.</summary>
 	static void ToLongJump (params string[] menu) {
-		Start(0);
+		Play.Start(0);
 		Play.Do(menu);
 		Play.Do("wait 2", "click Level3/Button", "wait 10", "tap 640 360");
 	}
@@ -149,7 +142,7 @@ public class ServiceJobsTests {
 	[Fact]
 	public void Job16_Services () {
 		var log = Console();
-		Start(0);
+		Play.Start(0);
 		Assert.True(Social.localUser.authenticated);
 		Assert.Contains("Facebook: app activated", log.ToString());
 		Play.Do("click LeaderboardsButton");
@@ -182,7 +175,7 @@ public class ServiceJobsTests {
 
 	[Fact]
 	public void Job17_Helpers () {
-		Start(0);
+		Play.Start(0);
 		Play.Do("wait 2");
 		Assert.Equal(new Vector3(-8, 2, 0), Point("PowerLine", 0));
 		Assert.Equal(2 - Mathf.Sqrt(17), Point("PowerLine", 4).y, 2);
@@ -192,7 +185,7 @@ public class ServiceJobsTests {
 		Assert.Equal(8, Pos("SlackEnd").x, 1);
 		Assert.Equal(Pos("SlackEnd"), Point("SlackRope", 16));
 
-		Start(2);
+		Play.Start(2);
 		Play.Do("wait 30");
 		Assert.Equal(Pos("FencePost2"), Point("Fence", 1));
 		// The minimap moves in FixedUpdate, one physics step behind the head.
