@@ -52,6 +52,7 @@ public class SlowMotion : MonoBehaviour {
         if (slowMoEnabled)
         {
             slowMoStartTime = Time.time;
+            currentTimeRate = timeRate;
             foreach (Joint2D joint in joints)
             {
                 // Infinite limits are skipped so that unbreakable joints stay unbreakable.
