@@ -88,7 +88,7 @@ public class HazardSpike : MonoBehaviour
 					Rigidbody2D b = col.collider.gameObject.GetComponent<Rigidbody2D>();
 					// Only bodies already moving mostly along the spike's downward axis stick;
 					// others just bounce off.
-					if (b != null && Vector2.Dot(b.velocity, -transform.up) < angleLimit)
+					if (b != null && Vector2.Dot(b.velocity, -transform.up) > angleLimit)
 					{
 						// Kinematic so gravity and later contacts no longer move the body;
 						// FixedUpdate drives its velocity from here on.
