@@ -198,7 +198,7 @@ public static class Scenes {
 		powers.jetpackFlame = flame;
 		if (parachuteTime > 0) {
 			powers.parachuteTime = parachuteTime;
-			powers.parachuteForce = new Vector2(-300, 1500);
+			powers.parachuteForce = new Vector2(0, 600);
 			powers.parachutePosition = World("ParachuteMount", 0, 2, torso).transform;
 			var chute = Prop("Parachute", 0, 2, torso);
 			chute.AddComponent<Rigidbody2D>().gravityScale = 0;
