@@ -439,7 +439,10 @@ public static class Scenes {
 
 		Manager<PlayServices>("PlayServices");
 		var lc = World("LevelController", 0, 0).AddComponent<LevelController>();
+		// The level's MainMenu only holds the pause pages (LevelController hides them on resume); it
+		// does not listen for Escape, which pauses here.
 		var menu = lc.gameObject.AddComponent<MainMenu>();
+		menu.enabled = false;
 		lc.gameObject.AddComponent<TouchGestures>();
 		var slow = lc.gameObject.AddComponent<SlowMotion>();
 		slow.slowMoLength = 1;
@@ -505,6 +508,10 @@ public static class Scenes {
 		Coin("Coin1", 6, -4.5f, 1);
 		Coin("Coin2", 9, -6, 2);
 		Coin("Coin3", -3, 3, 4);
+		var gem = Block("Gem", 3, -8, 1, 1, 0);
+		gem.isTrigger = true;
+		gem.gameObject.AddComponent<AudioSource>().clip = Clip("gem");
+		gem.gameObject.AddComponent<Collectible>();
 
 		var saw = Block("Saw", -9, -3, 1.5f, 1.5f, 9, "matMetal").gameObject;
 		saw.AddComponent<Rigidbody2D>().gravityScale = 0;
