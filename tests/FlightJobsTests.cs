@@ -140,7 +140,7 @@ public class FlightJobsTests : IDisposable {
 		Play.Start(2);
 		Play.Do("tap " + Play.At(-18, 0.1f), "wait 27");
 		Assert.Equal(1, Play.Obj("MovingPlatform").transform.position.y, 1);
-		Assert.Equal(90, Play.Obj("Saw").transform.rotation.zAngle, 0);
+		Assert.Equal(90, Vector2.Angle(Vector2.up, Play.Obj("Saw").transform.up), 0);
 		Play.Do("wait 30");
 		Assert.False(Play.Shown("HookSprite"));
 		Assert.True(Play.Get<AudioSource>("Saw").isPlaying);
