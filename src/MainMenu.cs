@@ -344,7 +344,7 @@ public class MainMenu : MonoBehaviour {
             {
                 characterIcons[i].transform.GetChild(1).GetComponentInChildren<Text>().color = Color.green;
             }
-            else if (InGameStore.currencyAmount >= GameManager.characters[i].unlockPrice * AdsManager.discountRate)
+            else if (InGameStore.currencyAmount > GameManager.characters[i].unlockPrice * AdsManager.discountRate)
             {
                 characterIcons[i].transform.GetChild(1).GetComponentInChildren<Text>().color = Color.yellow;
             }

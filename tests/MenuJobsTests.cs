@@ -156,7 +156,7 @@ public class MenuJobsTests {
 		Assert.False(Play.Shown("DiscountButton"));
 		Assert.False(Play.Shown("BuyButton"));
 
-		StartWithCoins(800);
+		StartWithCoins(900);
 		Assert.Equal(Color.yellow, Play.Get<Text>("Price2").color);
 		Play.Do("click Character2");
 		Assert.True(Play.Shown("DiscountButton"));
@@ -168,7 +168,7 @@ public class MenuJobsTests {
 		Assert.True(Play.Shown("BuyButton"));
 		Assert.False(Play.Shown("DiscountButton"));
 
-		StartWithCoins(2000000);
+		StartWithCoins(2100000);
 		Assert.Equal("250k", Play.Text("Price3"));
 		Assert.Equal(Color.green, Play.Get<Text>("Price3").color);
 		Assert.Equal("2.5M", Play.Text("Price4"));
