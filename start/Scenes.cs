@@ -161,6 +161,7 @@ public static class Scenes {
 		var aim = Prop("AimLine", 0, 0);
 
 		var pc = torso.gameObject.AddComponent<PlayerController>();
+		pc.ropeOrigin = torso.transform;
 		pc.ropeHook = Engine.Prefab(hook);
 		pc.aimLine = Engine.Prefab(aim);
 		pc.ropeMaxDistance = 25;
@@ -439,8 +440,8 @@ public static class Scenes {
 
 		Manager<PlayServices>("PlayServices");
 		var lc = World("LevelController", 0, 0).AddComponent<LevelController>();
-		// The level's MainMenu only holds the pause pages (LevelController hides them on resume); it
-		// does not listen for Escape, which pauses here.
+		// The level's MainMenu only holds the pause pages, the pause page and its settings page beside
+		// it (LevelController hides both on resume); it does not listen for Escape, which pauses here.
 		var menu = lc.gameObject.AddComponent<MainMenu>();
 		menu.enabled = false;
 		lc.gameObject.AddComponent<TouchGestures>();
@@ -465,11 +466,11 @@ public static class Scenes {
 		Btn("PauseMenuButton", lc.BackToMenu, pause);
 		Btn("PauseQuitButton", lc.Quit, pause);
 		Btn("LeaderboardButton", lc.ShowCharacterLeaderboard, pause);
-		var settings = Ui("PauseSettings", pause).transform;
+		var settings = Ui("PauseSettings", null, false).transform;
 		Btn("PauseSettingsButton", () => menu.OpenMenu(0), pause);
 		Btn("PauseSettingsBackButton", menu.ShowMainMenu, settings);
-		menu.mainMenu = hud.gameObject;
-		menu.subMenus = new[] { settings.gameObject, pause.gameObject };
+		menu.mainMenu = pause.gameObject;
+		menu.subMenus = new[] { settings.gameObject };
 
 		var win = Ui("WinPanel").transform;
 		lc.winLabels = new[] { win.gameObject };
@@ -587,6 +588,10 @@ public static class Scenes {
 		var trainee = fallback.transform.Find("Torso").gameObject.AddComponent<LongJump>();
 		trainee.detached = true;
 		trainee.body = trainee.GetComponent<Rigidbody2D>();
+		// The Trainee's rope draws it toward the hook for a second once it holds.
+		var pc = trainee.GetComponent<PlayerController>();
+		pc.automaticPullForce = 3;
+		pc.automaticPullTime = 1;
 		var lc = Level(0, 0, Engine.Prefab(fallback));
 		lc.forceCharacter = true;
 		lc.initialAttachPoint = World("LevelAnchor", 0, 6).transform;
@@ -606,6 +611,7 @@ public static class Scenes {
 			new TutorialPoint { delay = 1, tutorialObjects = new[] { Label("TutorialHint2", null, "Tap the glowing block").gameObject }, singleCollider = target },
 			new TutorialPoint { delay = 0.02f, detachRope = true, tutorialObjects = new[] { Label("TutorialHint3", null, "Tap to let go and reach the goal").gameObject } }
 		};
+		canvas.Find("PauseMenu/ResumeButton").GetComponent<Button>().onClick.AddListener(tut.Resume);
 		lc.lastLevel = false;
 	}
 
@@ -639,6 +645,9 @@ public static class Scenes {
 		var flash = pm.lowFuelIndicator.AddComponent<FlashingImage>();
 		flash.showTime = 0.3f;
 		flash.pauseTime = 0.2f;
+		// Shown at the launch (PlayerPowersManager.ShowControls), not before.
+		foreach (GameObject power in new[] { pm.jetpackButton.gameObject, pm.parachuteButton.gameObject, pm.airbagButton.gameObject, pm.lowFuelIndicator })
+			power.SetActive(false);
 		pm.outOfFuelSound = Clip("outOfFuel");
 		pm.jetpackSound = Clip("jetpack", 1);
 		pm.parachuteEnableSound = Clip("parachuteOpen");

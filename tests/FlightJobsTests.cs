@@ -35,6 +35,7 @@ public class FlightJobsTests : IDisposable {
 		Play.Start(0);
 		GameManager.selectedPlayer = 2;	// the Bouncer: 8 s of fuel, a parachute and an airbag
 		Play.Do("click Level3/Button", "wait 10", "tap 10 10", "wait 1600");
+		Assert.False(Play.Shown("JetpackButton"));
 		Rigidbody2D torso = Play.Get<Rigidbody2D>("Torso");
 		PlayerPowers powers = torso.GetComponent<PlayerPowers>();
 		Assert.True(Unlocked("ACHIEVEMENT_ID_TEN_SPINS"));

@@ -35,15 +35,23 @@ public class LevelJobsTests {
 		Play.Do("wait 20");
 		Assert.False(Play.Shown("TutorialHint1"));
 		Play.Do("wait 15");
+		// Paused and resumed, the step still holds time and shows; the Resume click is no tap.
+		Play.Do("click PauseButton", "click ResumeButton");
 		Assert.True(Play.Shown("TutorialHint1"));
 		Assert.Equal(0, Time.timeScale);
-		Play.Do("tap 1180 630", "wait 48");
+		Play.Do("tap 1180 630", "wait 17");
 		Assert.False(Play.Shown("TutorialHint1"));
-		Assert.True(Play.Get<DistanceJoint2D>("Torso").enabled);
-		Assert.Equal(6.5f, Play.Get<DistanceJoint2D>("Torso").connectedAnchor.y, 2);
-		// Step 2 after 1 s, finished only by a tap on TapTarget; step 3 follows at once.
 		Assert.False(Play.Shown("TutorialHint2"));
-		Play.Do("wait 12", "tap 100 100");
+		var joint = Play.Get<DistanceJoint2D>("Torso");
+		Assert.Equal(6.5f, joint.connectedAnchor.y, 2);
+		// The Trainee's rope pulls in for its second, then holds. Step 2 after 1 s, finished only
+		// by a tap on TapTarget; step 3 follows at once.
+		float length = joint.distance;
+		Play.Do("wait 63");
+		Assert.InRange(length - joint.distance, 2.8f, 3);
+		length = joint.distance;
+		Play.Do("tap 100 100");
+		Assert.Equal(length, joint.distance);
 		Assert.True(Play.Shown("TutorialHint2"));
 		Play.Do("tap " + Play.At(10, 2));
 		Assert.False(Play.Shown("TutorialHint2"));
@@ -65,7 +73,7 @@ public class LevelJobsTests {
 		GameObject hook = Play.Obj("RopeHook(Clone)");
 		string up = Play.At(0, 6.5f);
 		Play.Do("press " + up);
-		Assert.True(Play.Shown("AimLine(Clone)"));
+		Assert.Equal(Torso(), (Vector2)Play.Obj("AimLine(Clone)").transform.position);
 		Play.Do("release " + up, "wait 2");
 		Assert.False(Play.Shown("AimLine(Clone)"));
 		Assert.True(hook.activeSelf);
@@ -170,6 +178,14 @@ public class LevelJobsTests {
 			Assert.Equal(1, Time.timeScale);
 			Assert.False(Play.Shown("PauseMenu"));
 		}
+		// Settings takes the pause page's place and returns it; resuming from it closes both, the HUD stays.
+		Play.Do("click PauseButton", "click PauseSettingsButton");
+		Assert.False(Play.Shown("PauseMenu"));
+		Play.Do("click PauseSettingsBackButton");
+		Assert.True(Play.Shown("PauseMenu"));
+		Play.Do("click PauseSettingsButton", "key Cancel");
+		Assert.False(Play.Shown("PauseSettings"));
+		Assert.True(Play.Shown("TimerText"));
 		// Slowed to 0.2 for a second of game time, then eased back; a second Fire2 slows again.
 		for (int i = 0; i < 2; i++) {
 			Play.Do("key Fire2");

@@ -42,7 +42,7 @@ namespace UnityEngine.EventSystems
 	{
 		public static EventSystem current { get; } = new EventSystem();
 		public GameObject pointerOver;
-		public bool IsPointerOverGameObject() => pointerOver != null && pointerOver.activeInHierarchy;
+		public bool IsPointerOverGameObject() => pointerOver != null;
 	}
 }
 
