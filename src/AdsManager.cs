@@ -148,7 +148,7 @@ public class AdsManager : MonoBehaviour
                     audioSource.Play();
                 }
 
-                if(reward<0)
+                if(reward>0)
                 {
                     PlayServices.UnlockAchievement("YOUR_ACHIEVEMENT_ID_REWARD");
                 }

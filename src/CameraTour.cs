@@ -69,6 +69,7 @@ public class CameraTour : MonoBehaviour
                 startPoint = Camera.main.transform.position;
                 startZoom = Camera.main.orthographicSize;
                 startSpeed = speed;
+                startDir = points[currentPoint].dir;
                 currentPoint++;
                 factor = 0;
             }

@@ -3,7 +3,7 @@ using UnityEngine;
 public class FixedTimeParticleSystem : MonoBehaviour
 {
     private ParticleSystem ps;
-    private bool playing;
+    private bool playing = true;
     void Awake()
     {
         ps = GetComponent<ParticleSystem>();
@@ -22,7 +22,7 @@ public class FixedTimeParticleSystem : MonoBehaviour
 
     void FixedUpdate()
     {
-        if(ps.IsAlive())
+        if(playing && ps.IsAlive())
         {
             // Particles advance by the physics step, so they keep pace with physics rather than
             // with frame rate.

@@ -30,9 +30,10 @@ public class GameManager : MonoBehaviour
 
 
         // Only assigned once; later Starts keep the same static array, so unlocks made in play
-        // survive a scene reload without another save.
+        // survive a scene reload without another save. It holds copies, so an unlock never changes
+        // the defaults that a reset falls back to.
         if (achievements == null)
-            achievements = defaultAchievements;
+            achievements = System.Array.ConvertAll(defaultAchievements, a => new Achievement { unlocked = a.unlocked, title = a.title, description = a.description });
 
         if (characters == null)
             characters = defaultCharacters;
@@ -378,11 +379,11 @@ public class GameManager : MonoBehaviour
 
     /// <summary>
     /// levelIndex is one-based here: UnlockLevel(3) unlocks levelPrefs[2]. The check caps it at
-    /// Length - 1.
+    /// Length.
     /// </summary>
     public static void UnlockLevel(int levelIndex)
     {
-        if (levelIndex < levelPrefs.Length)
+        if (levelIndex <= levelPrefs.Length)
         {
             levelPrefs[levelIndex - 1].unlocked = true;
         }

@@ -20,7 +20,7 @@ public class GlideAchievement : MonoBehaviour
 	// Update is called once per frame
 	void Update ()
     {
-        if (glideInProgress)
+        if (glideInProgress && distanceMeter)
         {
             // The long-glide achievement fires once the meter passes 500 beyond where the glide
             // began, then stops checking until Glide is called again.

@@ -419,12 +419,12 @@ public class LevelController : MonoBehaviour {
 				b.gameObject.GetComponent<ImpactSounds>().isEnabled = true;
 			}
 		}
-		GameManager.totalDistance += distanceMeter.distanceTraveled;
+		if(distanceMeter) GameManager.totalDistance += distanceMeter.distanceTraveled;
 		GameManager.totalFlights ++;
 		GameManager.SavePlayerPrefs();
 		// Scores are posted in hundredths, e.g. a distance of 12.34 is sent as 1234.
 		PlayServices.AddScoreToLeaderboard("LEADERBOARD_ID",(long)(PlayerPrefs.GetFloat("recordDistance")*100));
-		PlayServices.AddScoreToLeaderboard(FindObjectOfType<LongJump>().leaderBoardId ,(long)(distanceMeter.distanceTraveled*100));
+		if(distanceMeter) PlayServices.AddScoreToLeaderboard(FindObjectOfType<LongJump>().leaderBoardId ,(long)(distanceMeter.distanceTraveled*100));
 
 		PlayServices.IncrementAchievement("ACHIEVEMENT_ID_1",1);
 		PlayServices.IncrementAchievement("ACHIEVEMENT_ID_2",1);
@@ -486,6 +486,7 @@ public class LevelController : MonoBehaviour {
 		}
 
 		// A negative distance means the player finished behind the start.
+		if(!distanceMeter) return;
 		if(distanceMeter.distanceTraveled < 0.0f)
 		{
 			PlayServices.UnlockAchievement("ACHIEVEMENT_ID_14");

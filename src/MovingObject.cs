@@ -30,9 +30,9 @@ public class MovingObject : MonoBehaviour {
             // units.
             if (distanceTraveled >= wrapDistance)
             {
-                // This wraps along moveVector in world terms, while Translate moves in local
-                // space, so the two only match when the object is not rotated.
-                transform.position = transform.position - moveVector.normalized * wrapStart;
+                // Steps back along moveVector in local space, as Translate moves, so a spinning
+                // object stays on its loop.
+                transform.Translate(-moveVector.normalized * wrapStart);
                 distanceTraveled = wrapDistance - wrapStart;
             }
         }

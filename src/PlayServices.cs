@@ -4,8 +4,8 @@ using UnityEngine;
 using UnityEngine.SocialPlatforms;
 
 /// <summary>
-/// A thin wrapper over Google Play Games. Every report and sign-in callback ignores whether it
-/// succeeded.
+/// A thin wrapper over Google Play Games. Every report callback, and the sign-in at start,
+/// ignores whether it succeeded.
 /// </summary>
 public class PlayServices : MonoBehaviour {
     public bool signInAtStart;
@@ -24,22 +24,24 @@ public class PlayServices : MonoBehaviour {
     }
 
     /// <summary>
-    /// Sign-in is asynchronous, so authenticated is not yet true when this returns.
+    /// Sign-in is asynchronous, so authenticated is not yet true when this returns; signedIn, if
+    /// given, gets the result once it has finished.
     /// </summary>
-    public static void SignInToGooglePlay()
+    public static void SignInToGooglePlay(System.Action<bool> signedIn = null)
     {
         if (!Social.localUser.authenticated)
-            Social.localUser.Authenticate((bool success) => { });
+            Social.localUser.Authenticate((bool success) => { if (signedIn != null) signedIn(success); });
     }
 
     public void ShowLeaderboard(string leaderBoardID)
     {
         Debug.Log("Attempting to show leaderboard");
-        // Because sign-in has not finished, the check below usually fails on the first request and
-        // the user has to ask again.
+        // Sign-in is asynchronous, so a user not yet signed in is shown the leaderboard once it has
+        // finished.
         if (!Social.localUser.authenticated)
         {
-            SignInToGooglePlay();
+            SignInToGooglePlay((bool success) => { if (success) ShowLeaderboard(leaderBoardID); else Debug.Log("Failed to show leaderboards: Google Play authentication failed"); });
+            return;
         }
 
         if (Social.localUser.authenticated)
@@ -66,7 +68,8 @@ public class PlayServices : MonoBehaviour {
         Debug.Log("Attempting to show achievements");
         if (!Social.localUser.authenticated)
         {
-            SignInToGooglePlay();
+            SignInToGooglePlay((bool success) => { if (success) ShowAchievements(); else Debug.Log("Failed to show achievements: Google Play authentication failed"); });
+            return;
         }
 
         if (Social.localUser.authenticated)

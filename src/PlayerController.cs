@@ -238,7 +238,7 @@ public class PlayerController : MonoBehaviour {
             foreach (RaycastHit2D hit in ropeHits)
             {
                 // Dynamic bodies never make a wrap corner; a dynamic body with HazardCutter cuts
-                // the rope instead.
+                // the rope instead. Only boxes and polygons give corners.
                 if (hit.collider.GetComponent<Rigidbody2D>() && hit.collider.GetComponent<Rigidbody2D>().bodyType == RigidbodyType2D.Dynamic)
                 {
                     if (hit.collider.gameObject.GetComponent<HazardCutter>())
@@ -252,7 +252,7 @@ public class PlayerController : MonoBehaviour {
                     }
                     continue;
                 }
-                else
+                else if (hit.collider.GetType() == typeof(BoxCollider2D) || hit.collider.GetType() == typeof(PolygonCollider2D))
                 {
                     collidersHit.Add(hit.collider);
                 }
@@ -340,7 +340,7 @@ public class PlayerController : MonoBehaviour {
                     // The body is made kinematic only for the MovePosition call, then set back to
                     // dynamic within the same step.
                     rb.bodyType = RigidbodyType2D.Kinematic;
-                    rb.MovePosition(rb.transform.position - (Vector3)ropeVector.normalized * automaticPullForce * Time.fixedDeltaTime);
+                    rb.MovePosition(rb.transform.position + (Vector3)ropeVector.normalized * automaticPullForce * Time.fixedDeltaTime);
                     rb.bodyType = RigidbodyType2D.Dynamic;
                     ropeJoint.distance -= automaticPullForce * Time.fixedDeltaTime;
                     pullTime -= Time.fixedDeltaTime;
@@ -405,7 +405,7 @@ public class PlayerController : MonoBehaviour {
 				int swirls = 4;
 				Vector2 ropeSwing = new Vector2(ropeLine.y, -ropeLine.x);
 				float currentRopeLength = Vector2.Distance(ropeOrigin.position, ropeHook.transform.position);
-				float angularFreq = swirls * Mathf.PI / (currentRopeLength);
+				float angularFreq = currentRopeLength > 0 ? swirls * Mathf.PI / (currentRopeLength) : 0;
 				// Wave height is the remaining slack shared over the swirls and capped at 0.4.
 				// With length 10 and 2 already out: 8 / 8 = 1, clamped to 0.4. It shrinks to 0 as
 				// the hook nears full length.
@@ -537,7 +537,7 @@ public class PlayerController : MonoBehaviour {
         if (ropeHook.GetComponent<Rigidbody2D>())
         {
             ropeHook.GetComponent<Rigidbody2D>().bodyType = RigidbodyType2D.Dynamic;
-            ropeHook.GetComponent<Rigidbody2D>().AddForce(displacement.normalized * automaticPullForce);
+            ropeHook.GetComponent<Rigidbody2D>().velocity = displacement.normalized * ropeLaunchSpeed;
         }
 		if (ropeHit)
 		{

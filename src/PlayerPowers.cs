@@ -81,7 +81,9 @@ public class PlayerPowers : MonoBehaviour {
 			if (jetpackAudio) {
 				jetpackAudio.volume = 0;
 			}
-			DisableAirbag();
+			if (airbagEnabled) {
+				DisableAirbag();
+			}
 		}
 		if (LevelController.gameState == LevelController.GameState.play) {
 			if (jetpackFuel <= 0) {
@@ -173,6 +175,7 @@ public class PlayerPowers : MonoBehaviour {
 		}
 
 		parachuteEnabled = true;
+		parachuteSize = 0;
 
 		// Looked up again here because this can be called before Start has run.
 		if (!bounceAchievement) {
@@ -222,8 +225,8 @@ public class PlayerPowers : MonoBehaviour {
 				}
 			}
 
-			// Each call appends to jointList without clearing it, so a second activation adds
-			// every joint again.
+			// The list is built anew on each call, so a second activation stores each joint once.
+			jointList.Clear();
 			foreach (Rigidbody2D body in bodies) {
 				
 				if (body.gameObject.GetComponent<Joint2D>() != null) {

@@ -81,6 +81,8 @@ public class FlightJobsTests : IDisposable {
 		Assert.Equal(1, Steps("ACHIEVEMENT_ID_1"));
 		Assert.Equal(Mathf.RoundToInt(d), Steps("ACHIEVEMENT_ID_6"));
 		Assert.Equal(1, Steps("ACHIEVEMENT_ID_10"));
+		Play.Do("wait 60");
+		Assert.False(powers.powersAudio.isPlaying);	// no power sound replays after the win
 		Assert.Contains("Sgame play: GAME MODE, LEVEL, state 0", log.ToString());
 		Assert.Contains("Sgame end: score " + (long)d + ", state " + (long)d, log.ToString());
 		Play.Do("click WinMenuButton", "wait 10", "click LeaderboardsButton");
@@ -101,6 +103,9 @@ public class FlightJobsTests : IDisposable {
 		Assert.True(Play.Get<BounceAchievement>("BounceAchievement").bounceInProgress);
 		Until(() => !powers.airbagEnabled);
 		Assert.Equal(50000, neck.breakForce);
+		powers.EnableAirbag();
+		powers.DisableAirbag();
+		Assert.Equal(50000, neck.breakForce);	// a second time, the limits come back as well
 		Assert.False(Play.Shown("Airbag"));
 		Until(() => Unlocked("YOUR_ACHIEVEMENT_ID_BOUNCE"));
 		Assert.Equal(LevelController.GameState.play, LevelController.gameState);
@@ -214,6 +219,10 @@ public class FlightJobsTests : IDisposable {
 		Assert.True(cam.localPosition.magnitude > 0.5f);
 		Play.Do("wait 6");
 		Assert.Equal(t + 0.1f, stone.time, 3);	// five physics steps in six frames
+		Play.Get<FixedTimeParticleSystem>("StoneParticles(Clone)").Stop();
+		t = stone.time;
+		Play.Do("wait 6");
+		Assert.Equal(t, stone.time);
 		Play.Do("wait 60");
 		Assert.Equal(Vector3.zero, cam.localPosition);
 
@@ -222,6 +231,28 @@ public class FlightJobsTests : IDisposable {
 		Play.Do("tap " + Play.At(-4.5f, 6.6f), "wait 115", "tap 640 700", "wait 120");
 		Assert.Equal(5, LevelController.partsSevered);
 		Assert.True(Unlocked("ACHIEVEMENT_ID_FIVE_PARTS_SEVERED"));
+	}
+
+	[Fact]
+	public void LevelsWithoutADistanceMeter () {
+		// Level 1 built without its meter: the win is saved.
+		Play.Start(0);
+		Action build = Engine.scenes[2];
+		Engine.scenes[2] = () => { build(); Play.Obj("DistanceMeter").SetActive(false); };
+		Play.Do("wait 2", "click Level1/Button", "wait 2", "tap 1180 630", "wait 120");
+		Assert.Equal(LevelController.GameState.win, LevelController.gameState);
+		Assert.Equal(3, PlayerPrefs.GetInt("starRating0"));
+		Assert.Equal(1, PlayerPrefs.GetInt("totalFlights"));
+
+		// The long jump level without it: a glide waits, with no error.
+		build = Engine.scenes[4];
+		Engine.scenes[4] = () => { build(); Play.Obj("DistanceMeter").SetActive(false); };
+		Play.Do("click WinMenuButton", "wait 10", "click Level3/Button", "wait 10", "tap 10 10", "wait 2");
+		var glide = Play.Get<GlideAchievement>("GlideAchievement");
+		glide.Glide();
+		Play.Do("wait 10");
+		Assert.True(glide.glideInProgress);
+		Assert.DoesNotContain("in GlideAchievement.Update", log.ToString());
 	}
 
 	[Fact]

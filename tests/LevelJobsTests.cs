@@ -44,11 +44,17 @@ public class LevelJobsTests {
 		Assert.False(Play.Shown("TutorialHint2"));
 		var joint = Play.Get<DistanceJoint2D>("Torso");
 		Assert.Equal(6.5f, joint.connectedAnchor.y, 2);
-		// The Trainee's rope pulls in for its second, then holds. Step 2 after 1 s, finished only
-		// by a tap on TapTarget; step 3 follows at once.
-		float length = joint.distance;
+		// The Trainee's rope pulls in for its second, then holds; slack and weightless, the Trainee
+		// is drawn toward the hook as far. Step 2 after 1 s, finished only by a tap on TapTarget;
+		// step 3 follows at once.
+		var trainee = Play.Get<Rigidbody2D>("Torso");
+		trainee.gravityScale = 0;
+		trainee.velocity = Vector2.zero;
+		joint.distance += 2;
+		float length = joint.distance, gap = Vector2.Distance(Torso(), joint.connectedAnchor);
 		Play.Do("wait 63");
 		Assert.InRange(length - joint.distance, 2.8f, 3);
+		Assert.InRange(gap - Vector2.Distance(Torso(), joint.connectedAnchor), 2.8f, 3);
 		length = joint.distance;
 		Play.Do("tap 100 100");
 		Assert.Equal(length, joint.distance);
@@ -106,6 +112,14 @@ public class LevelJobsTests {
 		Assert.False(hook.activeSelf);
 		Assert.False(joint.enabled);
 		Assert.InRange(Vector2.Distance(hook.transform.position, from), 24, 27.5f);
+
+		// A hook with a body of its own flies by physics and holds as well.
+		Play.Start(2);
+		Play.Obj("RopeHook(Clone)").AddComponent<Rigidbody2D>();
+		Play.Do("tap " + up, "wait 12");
+		joint = Play.Get<DistanceJoint2D>("Torso");
+		Assert.True(joint.enabled);
+		Assert.Equal(6.5f, joint.connectedAnchor.y, 2);
 	}
 
 	[Fact]
@@ -234,6 +248,11 @@ public class LevelJobsTests {
 		Play.Do("click NextLevelButton", "wait 10");
 		Assert.Equal(3, Engine.sceneIndex);
 		Assert.False(Play.Obj("NextLevelButton").activeSelf);
+		// Winning it (after the tour) opens the last level.
+		Play.Do("tap 640 360");
+		Lc().Win();
+		Assert.True(GameManager.levelPrefs[2].unlocked);
+		Assert.True(Play.Obj("NextLevelButton").activeSelf);
 	}
 
 	[Fact]
@@ -253,6 +272,14 @@ public class LevelJobsTests {
 		Play.Do("axis Horizontal 1", "wait 60");
 		Assert.Equal(hook, joint.connectedAnchor);
 		Assert.Equal(length, joint.distance, 1);
+		// A round obstacle gives no corner: the rope keeps to the hook.
+		Play.Do("axis Horizontal 0");
+		var ball = new GameObject("Ball");
+		ball.layer = 8;
+		ball.transform.position = (Torso() + hook) / 2;
+		ball.AddComponent<CircleCollider2D>().radius = 0.5f;
+		Play.Do("wait 2");
+		Assert.Equal(hook, joint.connectedAnchor);
 	}
 
 	[Fact]

@@ -65,9 +65,11 @@ public class MenuJobsTests {
 		Play.Do("click CloseCreditsButton");
 		Assert.False(Play.Shown("CreditsPanel"));
 
+		GameManager.UnlockAchievement(0);
 		Play.Do("click AddCoinsButton", "click AddCoinsButton", "click CharactersButton", "click Character2", "click BuyButton",
 			"click CharactersBackButton", "click SettingsButton", "click ResetProgressButton");
 		Assert.True(Play.Shown("MainPage"));
+		Assert.False(GameManager.achievements[0].unlocked);
 		Assert.Equal(0, InGameStore.currencyAmount);
 		Assert.False(GameManager.characters[1].unlocked);
 		Assert.Equal(0, GameManager.selectedPlayer);

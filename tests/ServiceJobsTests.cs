@@ -51,6 +51,7 @@ public class ServiceJobsTests {
 		Play.Do("click RewardedAdButton");
 		Assert.Equal(coins + 16, InGameStore.currencyAmount);
 		Assert.True(Play.Shown("RewardLabel"));
+		Assert.True(GooglePlayGames.PlayGamesPlatform.Instance.GetAchievement("YOUR_ACHIEVEMENT_ID_REWARD").IsUnlocked);
 		Assert.Equal("Glider", Play.Text("UnlockCharacterName"));
 		Assert.Equal("Unlock for 1000 coins", Play.Text("UnlockPriceText"));
 		Assert.False(Play.Shown("UnlockAdButton"));
