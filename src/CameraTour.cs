@@ -132,9 +132,9 @@ public class CameraTour : MonoBehaviour
     {
         Vector3 P0 = startPoint;
         Vector3 P1 = startPoint + startDir;
-        Vector3 P4 = points[currentPoint].point.transform.position;
-        Vector3 P3 = P4 - points[currentPoint].dir;
+        Vector3 P3 = points[currentPoint].point.transform.position;
+        Vector3 P2 = P3 - points[currentPoint].dir;
 
-        return (Mathf.Pow(1 - t, 3f) * P0 + 3 * Mathf.Pow(1 - t, 2f) * t * P1 + 3 * (1 - t) * Mathf.Pow(t, 2f) * P3 + Mathf.Pow(t, 3f) * P4);
+        return (Mathf.Pow(1 - t, 3f) * P0 + 3 * Mathf.Pow(1 - t, 2f) * t * P1 + 3 * (1 - t) * Mathf.Pow(t, 2f) * P2 + Mathf.Pow(t, 3f) * P3);
     }
 }

@@ -40,21 +40,21 @@ public class DistanceMeter : MonoBehaviour
 			// Only forward x progress counts. Moving back below the start shows zero.
 			distanceTraveled = Mathf.Clamp(x_dist, 0f, Mathf.Infinity);
 			
-			// For example, 2345.678 gives distanceInMeters 2 and the text "2 km 345.68" plus the
+			// For example, 2345.678 gives kms 2 and the text "2 km 345.68" plus the
 			// suffix. Below 1000 the km part is left out.
-			int distanceInMeters = (int)Mathf.Floor((Mathf.Abs(distanceTraveled)/1000f));
-			string distanceTextString = (Mathf.Abs(distanceTraveled) - distanceInMeters*1000f).ToString("F2");
-			string metresString = string.Empty;
-			if(distanceInMeters > 0)
+			int kms = (int)Mathf.Floor((Mathf.Abs(distanceTraveled)/1000f));
+			string meters = (Mathf.Abs(distanceTraveled) - kms*1000f).ToString("F2");
+			string kmFormatted = string.Empty;
+			if(kms > 0)
 			{
-				metresString = distanceInMeters + " km ";
+				kmFormatted = kms + " km ";
 			}
 			if(distanceTraveled < 0f)
 			{
-				metresString = "-" + metresString;
+				kmFormatted = "-" + kmFormatted;
 			}
 			
-			string distanceString = metresString + distanceTextString + suffix;
+			string distanceString = kmFormatted + meters + suffix;
 			
 			foreach(Text distanceText in distanceTexts)
 			{

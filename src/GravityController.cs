@@ -14,7 +14,7 @@ public class GravityController : MonoBehaviour
 
     private Rigidbody2D[] bodies;
     private ParticleSystem[] particleSystems;
-    private ParticleSystem.Particle[] ps;
+    private ParticleSystem.Particle[] particles;
 
 
     // Use this for initialization
@@ -55,20 +55,20 @@ public class GravityController : MonoBehaviour
                     {
                         // Buffer sized to the current count so GetParticles fills every live
                         // particle; SetParticles writes back exactly count.
-                        ps = new ParticleSystem.Particle[particleSystem.particleCount];
-                        int count = particleSystem.GetParticles(ps);
+                        particles = new ParticleSystem.Particle[particleSystem.particleCount];
+                        int count = particleSystem.GetParticles(particles);
 
                         for (int i = 0; i < count; i++)
                         {
-                            Vector3 distDir = transform.position - ps[i].position;
+                            Vector3 distDir = transform.position - particles[i].position;
                             Vector3 distForce = new Vector3();
                             // Particles have no mass, so velocity is changed directly, scaled by
                             // dt squared: at 0.02, dt^2 * 50 = 0.02.
-                            distForce = ps[i].velocity + distDir.normalized / Mathf.Pow(distDir.magnitude, 1.2f)
+                            distForce = particles[i].velocity + distDir.normalized / Mathf.Pow(distDir.magnitude, 1.2f)
                                 * gravityForce.magnitude * Mathf.Pow(Time.fixedDeltaTime, 2f) * 50f * particleSystem.main.gravityModifierMultiplier;
-                            ps[i].velocity = distForce;
+                            particles[i].velocity = distForce;
                         }
-                        particleSystem.SetParticles(ps, count);
+                        particleSystem.SetParticles(particles, count);
                     }
                 }
             }
@@ -90,16 +90,16 @@ public class GravityController : MonoBehaviour
 
                     foreach (ParticleSystem particleSystem in particleSystems)
                     {
-                        ps = new ParticleSystem.Particle[particleSystem.particleCount];
-                        int count = particleSystem.GetParticles(ps);
+                        particles = new ParticleSystem.Particle[particleSystem.particleCount];
+                        int count = particleSystem.GetParticles(particles);
 
                         for (int i = 0; i < count; i++)
                         {
                             Vector3 distForce = new Vector3();
-                            distForce = ps[i].velocity + gravityForce * Mathf.Pow(Time.fixedDeltaTime, 2f) * 50f * particleSystem.main.gravityModifierMultiplier;
-                            ps[i].velocity = distForce;
+                            distForce = particles[i].velocity + gravityForce * Mathf.Pow(Time.fixedDeltaTime, 2f) * 50f * particleSystem.main.gravityModifierMultiplier;
+                            particles[i].velocity = distForce;
                         }
-                        particleSystem.SetParticles(ps, count);
+                        particleSystem.SetParticles(particles, count);
                     }
                 }
             }
@@ -110,24 +110,24 @@ public class GravityController : MonoBehaviour
 
             foreach (ParticleSystem particleSystem in particleSystems)
             {
-                ps = new ParticleSystem.Particle[particleSystem.particleCount];
-                int count = particleSystem.GetParticles(ps);
+                particles = new ParticleSystem.Particle[particleSystem.particleCount];
+                int count = particleSystem.GetParticles(particles);
 
                 for (int i = 0; i < count; i++)
                 {
                     // Local mode tests each particle against this object's collider, so particle
                     // gravity follows the collider's shape.
-                    if (GetComponent<Collider2D>().OverlapPoint(ps[i].position))
+                    if (GetComponent<Collider2D>().OverlapPoint(particles[i].position))
                     {
 
                         Vector3 distForce = new Vector3();
                         // Local particle gravity ignores the system's gravity modifier, unlike the
                         // global branches.
-                        distForce = ps[i].velocity + gravityForce * Mathf.Pow(Time.fixedDeltaTime, 2f) * 50f;
-                        ps[i].velocity = distForce;
+                        distForce = particles[i].velocity + gravityForce * Mathf.Pow(Time.fixedDeltaTime, 2f) * 50f;
+                        particles[i].velocity = distForce;
                     }
                 }
-                particleSystem.SetParticles(ps, count);
+                particleSystem.SetParticles(particles, count);
             }
         }
 

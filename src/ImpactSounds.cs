@@ -4,7 +4,7 @@ using UnityEngine;
 public class ImpactSounds : MonoBehaviour
 {
 	AudioSource audioSource;
-	ImpactSoundsManager isManager;
+	ImpactSoundsManager soundsManager;
 	
 	public bool isEnabled = true;
 	
@@ -17,7 +17,7 @@ public class ImpactSounds : MonoBehaviour
 		// run out.
 		audioSource.priority = 160;
 		
-		isManager = FindObjectOfType<ImpactSoundsManager>();
+		soundsManager = FindObjectOfType<ImpactSoundsManager>();
 	}
 	
 	void OnCollisionEnter2D(Collision2D col)
@@ -25,15 +25,15 @@ public class ImpactSounds : MonoBehaviour
 		// Volume is 0.05 per unit of impact speed and is not clamped here.
 		float vol = col.relativeVelocity.magnitude * 0.05f;
 		
-		if (!isManager)
+		if (!soundsManager)
 		{
 			// Looks the manager up again in case none existed at Awake.
-			isManager = FindObjectOfType<ImpactSoundsManager>();
+			soundsManager = FindObjectOfType<ImpactSoundsManager>();
 		}
 		
-		if (isManager)
+		if (soundsManager)
 		{
-			if (col.relativeVelocity.magnitude >= isManager.lowImpactThreshold && isEnabled)
+			if (col.relativeVelocity.magnitude >= soundsManager.lowImpactThreshold && isEnabled)
 			{
 				PlaySound((GetImpactSound(col.collider.sharedMaterial, col.relativeVelocity.magnitude)), vol);
 			}
@@ -78,9 +78,9 @@ public class ImpactSounds : MonoBehaviour
 			otherMat = "matGeneric";
 		}
 		
-		if (isManager != null)
+		if (soundsManager != null)
 		{
-			return isManager.SelectSound(ownMat, otherMat, velocity);
+			return soundsManager.SelectSound(ownMat, otherMat, velocity);
 		}
 		else
 		{

@@ -158,8 +158,8 @@ public class LevelController : MonoBehaviour {
 		// Joint limits of 100000 keep the body from being severed while godMode is on.
 		if(godMode)
 		{
-			GameObject gm = GameObject.FindGameObjectWithTag("PlayerMaster");
-			Joint2D[] joints = gm.GetComponentsInChildren<Joint2D>();
+			GameObject playerMaster = GameObject.FindGameObjectWithTag("PlayerMaster");
+			Joint2D[] joints = playerMaster.GetComponentsInChildren<Joint2D>();
 			foreach(Joint2D j in joints)
 			{
 				j.breakForce = 100000;

@@ -392,12 +392,12 @@ public class PlayerController : MonoBehaviour {
 				// Sag depth is the other side of a right triangle with half the joint length and
 				// half the straight chord. With joint 10 and chord 6 it is sqrt(25 - 9) = 4; a
 				// taut rope gives 0.
-				float maxLength = Mathf.Sqrt(Mathf.Clamp(Mathf.Pow(0.5f  * realRopeLength, 2) - Mathf.Pow(0.5f * ropeMag, 2), 0, Mathf.Infinity)); 
-				// A parabola over t from -1 to 1: offset 0 at both ends and -maxLength at the
+				float sagDepth = Mathf.Sqrt(Mathf.Clamp(Mathf.Pow(0.5f  * realRopeLength, 2) - Mathf.Pow(0.5f * ropeMag, 2), 0, Mathf.Infinity)); 
+				// A parabola over t from -1 to 1: offset 0 at both ends and -sagDepth at the
 				// middle point, so the rope hangs downward.
-				float x = maxLength * Mathf.Pow((i - (slackPoints - 1f) / 2f) / ((slackPoints - 1f) / 2f), 2) - maxLength;
+				float sag = sagDepth * Mathf.Pow((i - (slackPoints - 1f) / 2f) / ((slackPoints - 1f) / 2f), 2) - sagDepth;
 
-				ropeOffset = x * (Vector3) ropeSag.normalized;
+				ropeOffset = sag * (Vector3) ropeSag.normalized;
 			}
 			else
 			{
@@ -467,25 +467,25 @@ public class PlayerController : MonoBehaviour {
         {
             // The aim ray starts at the player's position, but the hook is launched from
             // ropeOrigin.
-            RaycastHit2D rayDown = Physics2D.Raycast(transform.position, aimDir, ropeMaxDistance, ropeHitMask);
-            if (rayDown)
+            RaycastHit2D aimHit = Physics2D.Raycast(transform.position, aimDir, ropeMaxDistance, ropeHitMask);
+            if (aimHit)
             {
                 ropeHit = true;
                 // A dynamic body cannot be hooked; the shot does nothing, but ropeHit stays true.
-                if (rayDown.collider.GetComponent<Rigidbody2D>() && rayDown.collider.GetComponent<Rigidbody2D>().bodyType == RigidbodyType2D.Dynamic)
+                if (aimHit.collider.GetComponent<Rigidbody2D>() && aimHit.collider.GetComponent<Rigidbody2D>().bodyType == RigidbodyType2D.Dynamic)
                 {
                     return;
                 }
 
-                if (rayDown.collider.GetComponent<CollapsingObject>())
+                if (aimHit.collider.GetComponent<CollapsingObject>())
                 {
-                    collapsingObject = rayDown.collider.GetComponent<CollapsingObject>();
+                    collapsingObject = aimHit.collider.GetComponent<CollapsingObject>();
                 }
 
-                attachPoint = rayDown.point;
-                if (rayDown.collider.sharedMaterial != null)
+                attachPoint = aimHit.point;
+                if (aimHit.collider.sharedMaterial != null)
                 {
-                    ropeHitMat = rayDown.collider.sharedMaterial.name;
+                    ropeHitMat = aimHit.collider.sharedMaterial.name;
                 }
                 else
                 {
@@ -500,9 +500,9 @@ public class PlayerController : MonoBehaviour {
             {
                 // A miss still fires the rope to full range so it visibly flies out, then drops at
                 // ropeMaxDistance.
-                Vector2 unsuccessfulCorner = (Vector2)ropeOrigin.position + aimDir.normalized * ropeMaxDistance;
+                Vector2 missPoint = (Vector2)ropeOrigin.position + aimDir.normalized * ropeMaxDistance;
                 ropeHit = false;
-                LaunchRope(unsuccessfulCorner);
+                LaunchRope(missPoint);
             }
         }
     }
@@ -602,10 +602,10 @@ public class PlayerController : MonoBehaviour {
 
         // The ray is stretched 10% past the hook to find the surface it touches, and the last
         // point snaps onto it.
-        RaycastHit2D rayDown = Physics2D.Raycast(ropePoints[ropePoints.Count - 2], ropeLastSegment, ropeLastSegment.magnitude * 1.1f, ropeHitMask);
-        if (rayDown)
+        RaycastHit2D surfaceHit = Physics2D.Raycast(ropePoints[ropePoints.Count - 2], ropeLastSegment, ropeLastSegment.magnitude * 1.1f, ropeHitMask);
+        if (surfaceHit)
         {
-            ropePoints[ropePoints.Count - 1] = rayDown.point;
+            ropePoints[ropePoints.Count - 1] = surfaceHit.point;
         }
 
         attachPoint = ropePoints[1];
@@ -708,10 +708,9 @@ public class PlayerController : MonoBehaviour {
         ropeHook.gameObject.SetActive(false);
         collapsingObject = null;
 
-		// The loop variable shadows the LineRenderer field rope only inside this loop.
-		foreach(GameObject rope in ropeSegments)
+		foreach(GameObject segment in ropeSegments)
         {
-			Destroy(rope);
+			Destroy(segment);
 		}
 		ropeSegments.Clear();
 		ropePoints.Clear();
