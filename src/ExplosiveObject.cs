@@ -46,7 +46,7 @@ public class ExplosiveObject : MonoBehaviour
 	{
 		GetComponent<Collider2D>().enabled = false;
 		GetComponent<SpriteRenderer>().enabled = false;
-		GameObject particles = Instantiate(explosionParts) as GameObject;
+		GameObject particles = Instantiate(explosionParts);
         particles.transform.position = transform.position;
 		if(explosionSounds.Length > 0)
 		{
@@ -72,7 +72,7 @@ public class ExplosiveObject : MonoBehaviour
         float forceScale = Mathf.Clamp( 1 - distance.magnitude / explosionRadius, 0 , 1000);
         Vector2 finalForce = ((distance.normalized * explosionForce) * forceScale);
 		// Dividing by timeScale keeps the push equally strong in slow motion.
-		body.AddForceAtPosition((Vector2)(finalForce/Time.timeScale), (Vector2)transform.position);
+		body.AddForceAtPosition(finalForce/Time.timeScale, transform.position);
 	}
 
 	void PlaySound(AudioClip clip)

@@ -55,7 +55,7 @@ public class HazardSpike : MonoBehaviour
 			// lists.
 			for (int i = 0; i < bodies.Count; i++)
 			{
-				if (Vector2.Distance(hitPoints[i], (Vector2)bodies[i].transform.position) < maxSlideDistance)
+				if (Vector2.Distance(hitPoints[i], bodies[i].transform.position) < maxSlideDistance)
 				{
 					// Removes dampForce * fixedDeltaTime * 50 from the speed each step and caps it
 					// at 10; with a 0.02 s step that is exactly dampForce per step.

@@ -24,15 +24,15 @@ public class LevelGenerator : MonoBehaviour {
 		while(Camera.main.transform.position.x + buffer > lastPos + this.transform.position.x)
 		{
 			// Integer Random.Range excludes the upper bound, so choice always indexes prototypes.
-			int choice = Mathf.RoundToInt(Random.Range(0, prototypes.Length));
+			int choice = Random.Range(0, prototypes.Length);
 
 			// ratio is the chance a slot gets an obstacle; a skipped slot still advances lastPos,
 			// leaving a gap.
 			if(Random.Range(0.0f,1.0f) <= ratio){
-				var obj = (GameObject)Instantiate(prototypes[choice]);
+				var obj = Instantiate(prototypes[choice]);
 
 				obj.transform.parent = this.transform;
-				Vector2 offset = new Vector3(Random.Range(-offsetLimits.x,offsetLimits.x),Random.Range(-offsetLimits.y,offsetLimits.y));
+				Vector2 offset = new Vector2(Random.Range(-offsetLimits.x,offsetLimits.x),Random.Range(-offsetLimits.y,offsetLimits.y));
 				obj.transform.position = this.transform.position + new Vector3(lastPos,0.0f,0.0f) + (Vector3)offset;
 			}
 			lastPos += interval;

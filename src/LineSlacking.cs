@@ -46,8 +46,8 @@ public class LineSlacking : MonoBehaviour {
 			// gets -k and the next ones -0.75k.
 			float yPos =  k*(Mathf.Pow((i-(pointsCount-1)/2.0f) / ((float)(pointsCount-1)/2), 2) - 1);
 
-			Vector3 perpendicularSlack = yPos*((Vector3)perpendicularLine.normalized);
-			lr.SetPosition(i, startPoint.position + i*xInterval*((Vector3)slackLine.normalized) + perpendicularSlack);
+			Vector3 perpendicularSlack = yPos*perpendicularLine.normalized;
+			lr.SetPosition(i, startPoint.position + i*xInterval*slackLine.normalized + perpendicularSlack);
 		}
 		// Pins the ends exactly to the anchors, as the loop never writes the last point.
 		lr.SetPosition(0,startPoint.position);

@@ -183,7 +183,7 @@ public class PlayerController : MonoBehaviour {
                 {
                     if (!ropeHook.GetComponent<Rigidbody2D>())
                     {
-                        ropeHook.transform.Translate(((Vector3)ropeTarget - (Vector3)ropeLaunchPoint).normalized * ropeLaunchSpeed * Time.fixedDeltaTime);
+                        ropeHook.transform.Translate((ropeTarget - ropeLaunchPoint).normalized * ropeLaunchSpeed * Time.fixedDeltaTime);
                     }
                 }
                 else if (ropeHit)
@@ -233,7 +233,7 @@ public class PlayerController : MonoBehaviour {
             List<Collider2D> collidersHit = new List<Collider2D>();
             // The ray is shortened by 0.06 so the surface holding the current pivot is not itself
             // reported as an obstacle.
-            RaycastHit2D[] ropeHits = Physics2D.RaycastAll((Vector2)transform.position, ropeVector, ropeVector.magnitude - 0.06f, ropeHitMask);
+            RaycastHit2D[] ropeHits = Physics2D.RaycastAll(transform.position, ropeVector, ropeVector.magnitude - 0.06f, ropeHitMask);
 
             foreach (RaycastHit2D hit in ropeHits)
             {
@@ -276,7 +276,7 @@ public class PlayerController : MonoBehaviour {
                 ropePoints.Insert(1, pointToResume);
                 // The sign records which side the rope bends around this corner; it is compared
                 // later to decide when to unwrap.
-                lastPointAngle = AngleDir((pointToResume - (Vector2)transform.position), (Vector2)attachPoint - pointToResume);
+                lastPointAngle = AngleDir((pointToResume - (Vector2)transform.position), attachPoint - pointToResume);
                 attachPoint = pointToResume;
                 ropeJoint.connectedAnchor = attachPoint;
 
@@ -397,7 +397,7 @@ public class PlayerController : MonoBehaviour {
 				// middle point, so the rope hangs downward.
 				float sag = sagDepth * Mathf.Pow((i - (slackPoints - 1f) / 2f) / ((slackPoints - 1f) / 2f), 2) - sagDepth;
 
-				ropeOffset = sag * (Vector3) ropeSag.normalized;
+				ropeOffset = sag * ropeSag.normalized;
 			}
 			else
 			{
@@ -412,7 +412,7 @@ public class PlayerController : MonoBehaviour {
 				float amp = Mathf.Clamp(((realRopeLength - currentRopeLength) / (2 * swirls)), 0, 0.4f);
 				// Subtracting time makes the wave travel along the rope.
 				float y = amp * Mathf.Sin((angularFreq * (i * (ropeMag/slackPoints)) - Time.time * 20f));
-				ropeOffset = (Vector3)ropeSwing.normalized * y;
+				ropeOffset = ropeSwing.normalized * y;
 
 			}
 

@@ -13,7 +13,7 @@ public class RecordFlag : MonoBehaviour {
     void Start () {
         if (!leaderBoardRecord)
         {
-            transform.position = new Vector3((float)GameManager.recordDistance, 0, 0);
+            transform.position = new Vector3(GameManager.recordDistance, 0, 0);
         }
         else
         {
