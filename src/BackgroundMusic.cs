@@ -77,9 +77,7 @@ public class BackgroundMusic : MonoBehaviour
 
     public void PlayMusic()
     {
-        int nextSong = Random.Range(0, songs.Length);
-
-        currentSong = nextSong;
+        currentSong = Random.Range(0, songs.Length);
         if (!musicSource)
         {
             musicSource = GetComponent<AudioSource>();

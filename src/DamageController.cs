@@ -27,8 +27,7 @@ public class DamageController : MonoBehaviour {
             }
         }
 
-        AudioSource[] audios;
-        audios = GetComponents<AudioSource>();
+        AudioSource[] audios = GetComponents<AudioSource>();
         if (audios.Length > 1)
         {
             breakAudio = audios[1];

@@ -28,11 +28,8 @@ public class DistanceMeter : MonoBehaviour
 		{
 			trackedObject = GameObject.FindGameObjectWithTag("PlayerBody").transform;
 		}
-		// The multiplier scales each axis, but only the x part feeds the display.
+		// Only the x part of the multiplier feeds the display.
 		float x_dist = (trackedObject.position - startPos).x*multiplier.x;
-        float y_dist = (trackedObject.position - startPos).y*multiplier.y;
-        float z_dist = (trackedObject.position - startPos).z*multiplier.z;
-        Vector3 distance = new Vector3(x_dist, y_dist, z_dist);
 		
         // With trackDead set, the meter keeps updating after play ends.
         if(LevelController.gameState == LevelController.GameState.play || trackDead)

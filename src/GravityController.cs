@@ -61,10 +61,9 @@ public class GravityController : MonoBehaviour
                         for (int i = 0; i < count; i++)
                         {
                             Vector3 distDir = transform.position - particles[i].position;
-                            Vector3 distForce = new Vector3();
                             // Particles have no mass, so velocity is changed directly, scaled by
                             // dt squared: at 0.02, dt^2 * 50 = 0.02.
-                            distForce = particles[i].velocity + distDir.normalized / Mathf.Pow(distDir.magnitude, 1.2f)
+                            Vector3 distForce = particles[i].velocity + distDir.normalized / Mathf.Pow(distDir.magnitude, 1.2f)
                                 * gravityForce.magnitude * Mathf.Pow(Time.fixedDeltaTime, 2f) * 50f * particleSystem.main.gravityModifierMultiplier;
                             particles[i].velocity = distForce;
                         }
@@ -95,8 +94,7 @@ public class GravityController : MonoBehaviour
 
                         for (int i = 0; i < count; i++)
                         {
-                            Vector3 distForce = new Vector3();
-                            distForce = particles[i].velocity + gravityForce * Mathf.Pow(Time.fixedDeltaTime, 2f) * 50f * particleSystem.main.gravityModifierMultiplier;
+                            Vector3 distForce = particles[i].velocity + gravityForce * Mathf.Pow(Time.fixedDeltaTime, 2f) * 50f * particleSystem.main.gravityModifierMultiplier;
                             particles[i].velocity = distForce;
                         }
                         particleSystem.SetParticles(particles, count);
@@ -120,10 +118,9 @@ public class GravityController : MonoBehaviour
                     if (GetComponent<Collider2D>().OverlapPoint(particles[i].position))
                     {
 
-                        Vector3 distForce = new Vector3();
                         // Local particle gravity ignores the system's gravity modifier, unlike the
                         // global branches.
-                        distForce = particles[i].velocity + gravityForce * Mathf.Pow(Time.fixedDeltaTime, 2f) * 50f;
+                        Vector3 distForce = particles[i].velocity + gravityForce * Mathf.Pow(Time.fixedDeltaTime, 2f) * 50f;
                         particles[i].velocity = distForce;
                     }
                 }

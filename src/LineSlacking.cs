@@ -28,13 +28,12 @@ public class LineSlacking : MonoBehaviour {
 
 		slackLine = endPoint.position - startPoint.position;
 
-		Vector2 perpendicularLine = -Vector2.up;
+		Vector2 perpendicularLine = Vector2.up;
 		// pointsCount must be at least 2 or this divides by zero.
 		float xInterval = slackLine.magnitude / (pointsCount-1);
 
 		for(int i=0; i<pointsCount-1; i++)
 		{
-			perpendicularLine = Vector2.up;
 			// k is the sag depth: half of the other side of a right triangle with hypotenuse half
 			// the rope length, e.g. length 10 over a gap of 8 gives k = 3.
 			float k = Mathf.Sqrt(Mathf.Clamp(

@@ -285,11 +285,6 @@ public class MainMenu : MonoBehaviour {
             InGameStore.RemoveCurrency(GameManager.characters[selectedCharacter].unlockPrice);
 
 
-        CurrencyCounter counter = FindObjectOfType<CurrencyCounter>();
-        if (counter != null)
-        {
-        }
-
         if (GetComponent<AudioSource>())
         {
             AudioSource audio = GetComponent<AudioSource>();

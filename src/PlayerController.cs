@@ -286,12 +286,11 @@ public class PlayerController : MonoBehaviour {
             }
 
             ropeVector = attachPoint - (Vector2)transform.position;
-            Vector2 refRopeVector = ropeVector;
 
             if (ropePoints.Count > 2)
             {
                 Vector2 b = ropePoints[2] - ropePoints[1];
-                float d = AngleDir(refRopeVector, b);
+                float d = AngleDir(ropeVector, b);
                 // When the side the rope bends on flips, the player has swung back past the
                 // corner, so the corner is dropped and the next point becomes the pivot again.
                 if (Mathf.Sign(lastPointAngle) != Mathf.Sign(d))

@@ -146,11 +146,6 @@ public class PlayerUnlocker : MonoBehaviour
         GameManager.UnlockCharacter(characterIndex);
         InGameStore.RemoveCurrency(price);
 
-        CurrencyCounter counter = FindObjectOfType<CurrencyCounter>();
-        if (counter != null)
-        {
-        }
-
         if (GetComponent<AudioSource>())
         {
             AudioSource audio = GetComponent<AudioSource>();
