@@ -36,7 +36,7 @@ public class LongJump : MonoBehaviour
         lr.SetPosition(1, lc.initialAttachPoint.position);
         movementAudio = GetComponent<AudioSource>();
         movementAudio.priority = 140;
-        forceDir = new Vector2(0,0);
+        forceDir = Vector2.zero;
         // Repeats the rope texture 16 times along its length.
         lr.material.mainTextureScale = new Vector2(16f, 1f);
 

@@ -58,7 +58,7 @@ public class PlayerPowers : MonoBehaviour {
 		
 		parachuteEnabled = false;
 		if (parachute) {
-			parachute.transform.localScale = new Vector3(0, 0, 0);
+			parachute.transform.localScale = Vector3.zero;
 			parachute.SetActive(false);
 		}
 
